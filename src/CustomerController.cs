@@ -74,6 +74,8 @@ public class CustomerController : MonoBehaviour
         _customerChannelBottomEnd = GameObject.Find("GamePositions").transform.FindChild("CustomerChannelBottom_End").gameObject;
 
         _customerDestroyPoint = GameObject.Find("GamePositions").transform.FindChild("CustomerDestroyPoint").gameObject;
+        // The customer first walks to its lane's start; Update then sends it along the lane.
+        SetCustomerChannel("start");
 
         _movementHandler = GetComponent<NPCMovement>();
         _movementHandler.StartMovement();

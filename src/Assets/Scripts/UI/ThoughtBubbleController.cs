@@ -23,9 +23,9 @@ namespace Assets.Scripts.UI
 
         private int SetFoodDesire()
         {
-            // The integer Range excludes 3, so desires are 0–2 and only the first three sprites
-            // are used; _foodImages needs at least three.
-            return Random.Range(0, 3);
+            // The integer Range excludes 4, so desires are 0–3, one for each food the player can
+            // dispense; _foodImages holds their four sprites: Cake, Coffee, Breakfast, Donut.
+            return Random.Range(0, 4);
         }
 
         public GameObject SpawnThoughtBubble(GameObject customer, int foodDesire)
