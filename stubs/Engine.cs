@@ -63,7 +63,7 @@ namespace UnityEngine
                 }
                 Trigger();
                 Call("LateUpdate");
-                foreach (var obj in Doomed.Where(o => o.transform._parent != null || Roots.Contains(o)))
+                foreach (var obj in Doomed)
                 {
                     obj.transform.SetParent(null);
                     Roots.Remove(obj);

@@ -258,7 +258,7 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Component
     {
-        public Rendering.ShadowCastingMode shadowCastingMode = Rendering.ShadowCastingMode.On;
+        public Rendering.ShadowCastingMode shadowCastingMode;
     }
 
     public class AudioSource : Component
@@ -351,7 +351,7 @@ namespace UnityEngine.Rendering
 {
     public enum ShadowCastingMode
     {
-        Off,
-        On
+        On,
+        Off
     }
 }
