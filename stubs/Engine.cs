@@ -76,7 +76,9 @@ namespace UnityEngine
         internal static IEnumerable<GameObject> Active(GameObject obj) =>
             obj.activeSelf ? new[] { obj }.Concat(obj.transform._children.ToList().SelectMany(c => Active(c.gameObject))) : Enumerable.Empty<GameObject>();
 
-        internal static IEnumerable<Component> Components() => Roots.ToList().SelectMany(Active).SelectMany(o => o._components.ToList());
+        internal static IEnumerable<GameObject> Objects() => Roots.ToList().SelectMany(Active);
+
+        internal static IEnumerable<Component> Components() => Objects().SelectMany(o => o._components.ToList());
 
         internal static void Resume(Routine routine)
         {

@@ -61,9 +61,9 @@ namespace UnityEngine
 
         public T[] GetComponentsInChildren<T>() => Engine.Active(this).SelectMany(o => o._components.OfType<T>()).ToArray();
 
-        public static GameObject Find(string name) => Engine.Roots.ToList().SelectMany(Engine.Active).FirstOrDefault(o => o.name == name);
+        public static GameObject Find(string name) => Engine.Objects().FirstOrDefault(o => o.name == name);
 
-        public static GameObject FindGameObjectWithTag(string tag) => Engine.Roots.ToList().SelectMany(Engine.Active).FirstOrDefault(o => o.tag == tag);
+        public static GameObject FindGameObjectWithTag(string tag) => Engine.Objects().FirstOrDefault(o => o.tag == tag);
 
         internal GameObject Copy(Transform parent)
         {
