@@ -308,7 +308,7 @@ public class MenuController : MonoBehaviour {
     public void StartScreenButtonEnter(string menuItem)
     {
         // Throws if menuItem names no icon.
-        var menuObj = MainMenuIcons.First(x => x.name.ToLower() == menuItem.ToLower()).gameObject;
+        var menuObj = MainMenuIcons.First(x => x.name.ToLower() == menuItem.ToLower());
 
         // The cups are reparented onto the hovered button, so the local offsets below are measured
         // from that button's centre. For example, ±81 brackets "start".

@@ -44,8 +44,8 @@ public class NPCMovement : MonoBehaviour
         NavMeshPath npath = new NavMeshPath();
         GetComponent<NavMeshAgent>().CalculatePath(transform.position, npath);
         StopMovement();
-        gameObject.transform.LookAt(GameObject.Find("GamePositions").transform.FindChild("ServedLookAt").gameObject.transform);
-        StartCoroutine((CustomerServed()));
+        gameObject.transform.LookAt(GameObject.Find("GamePositions").transform.FindChild("ServedLookAt"));
+        StartCoroutine(CustomerServed());
     }
 
     IEnumerator CustomerServed()
@@ -54,7 +54,7 @@ public class NPCMovement : MonoBehaviour
         // to the destination set above.
         GetComponent<Animator>().SetTrigger("Smoke");
         yield return new WaitForSeconds(2f);
-        gameObject.transform.LookAt(GameObject.Find("GamePositions").transform.FindChild("ServedExitFocus").gameObject.transform);
+        gameObject.transform.LookAt(GameObject.Find("GamePositions").transform.FindChild("ServedExitFocus"));
         StartMovement();
     }
 }

@@ -40,7 +40,6 @@ namespace UnityEngine
             transform.localPosition = new Vector3();
         }
 
-        public GameObject gameObject => this;
         public bool activeSelf => _active;
 
         /// <summary>Active, with active parents, and in the scene (a prefab is not).</summary>

@@ -33,7 +33,7 @@ namespace Assets.Scripts.UI
             var thought = Instantiate(ThoughtBubblePrefab);
             // Setting the parent keeps the world position, so the local offset below then places
             // the bubble relative to mesh_Base.
-            thought.transform.parent = customer.transform.FindChild("mesh_Base").transform;
+            thought.transform.parent = customer.transform.FindChild("mesh_Base");
             thought.transform.localPosition = new Vector3(-0.477f, 4.004f, -0.583f);
             thought.transform.FindChild("BubbleImages/Food").GetComponent<Image>().sprite = _foodImages[foodDesire];
             thought.GetComponentInChildren<Animator>().SetTrigger("Spawn");
