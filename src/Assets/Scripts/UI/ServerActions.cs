@@ -13,24 +13,24 @@ namespace Assets.Scripts.UI
 
         public void DispenseItem(string type)
         {
-            var sp = GameController.GetServerPosition();
+            var serverPosition = GameController.GetServerPosition();
             // Names are compared case-sensitively. Any string other than these three, including a
             // misspelling, dispenses a Donut.
             if (type == "Cake")
             {
-                GameController.DispenseNewItem(sp, Cake);
+                GameController.DispenseNewItem(serverPosition, Cake);
             }
             else if (type == "Coffee")
             {
-                GameController.DispenseNewItem(sp, Coffee);
+                GameController.DispenseNewItem(serverPosition, Coffee);
             }
             else if (type == "Breakfast")
             {
-                GameController.DispenseNewItem(sp, Breakfast);
+                GameController.DispenseNewItem(serverPosition, Breakfast);
             }
             else
             { 
-                GameController.DispenseNewItem(sp, Donut);
+                GameController.DispenseNewItem(serverPosition, Donut);
             }
         }
     }

@@ -14,14 +14,14 @@ namespace Assets.Scripts.UI
             if (col.gameObject.tag == "Customer" &&
                 col.GetComponent<CustomerController>().GetFoodDesire() == -1)
             {
-                var desire = SetFoodDesire();
+                var desire = ChooseFoodDesire();
                 var thought = SpawnThoughtBubble(col.gameObject, desire);
                 // The customer keeps this bubble and despawns it when served.
                 col.GetComponent<CustomerController>().SetFoodDesire(desire, thought);
             }
         }
 
-        private int SetFoodDesire()
+        private int ChooseFoodDesire()
         {
             // The integer Range excludes 4, so desires are 0–3, one for each food the player can
             // dispense; _foodImages holds their four sprites: Cake, Coffee, Breakfast, Donut.
